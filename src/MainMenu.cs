@@ -26,6 +26,9 @@ public class MainMenu : MonoBehaviour
 
     void OnSceneUnloaded(AsyncOperation operation)
     {
+        // The level's progress components were loaded before any purchase in the menu, so they
+        // take the saved progress again before the level starts and saves.
+        SaveSystem.Load();
         m_LevelLoader.StartLevel();
     }
 }

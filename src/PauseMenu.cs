@@ -32,7 +32,7 @@ public class PauseMenu : MonoBehaviour
     {
         // Resume reuses the pause toggle, so PauseGame raises onPauseToggled and this panel hides
         // itself.
-        m_PauseGame.TogglePause();
+        m_PauseGame.TogglePause(false);
     }
 
     private void Awake()
