@@ -162,6 +162,16 @@ public class Host
         {
             text.Append($" face {die.SideFacingUp}{(die.IsInTargetArea ? " in target area" : "")}");
         }
+        Image image = target.GetComponent<Image>();
+        if (image != null)
+        {
+            text.Append($" colour {image.color}");
+        }
+        CanvasGroup group = target.GetComponent<CanvasGroup>();
+        if (group != null)
+        {
+            text.Append(FormattableString.Invariant($" alpha {group.alpha:0.00}"));
+        }
         MeshRenderer renderer = target.GetComponentInChildren<MeshRenderer>();
         if (renderer != null)
         {

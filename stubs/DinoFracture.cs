@@ -1,5 +1,5 @@
 // Stand-in for the DinoFracture add-on: an object breaks into a few box pieces, each with a
-// Rigidbody and a BoxCollider on the original's box, under one root object in the original's place.
+// Rigidbody like the original's and a BoxCollider on the original's box, under one root object in the original's place.
 using System;
 using UnityEngine;
 
@@ -7,7 +7,6 @@ namespace DinoFracture
 {
     public class OnFractureEventArgs
     {
-        public GameObject OriginalObject;
         public GameObject FracturePiecesRootObject;
     }
 
@@ -25,7 +24,7 @@ namespace DinoFracture
 
     public class FractureGeometry : MonoBehaviour
     {
-        public int NumFracturePieces = 4;
+        const int k_Pieces = 4;
 
         bool m_Fractured;
 
@@ -44,7 +43,7 @@ namespace DinoFracture
             Rigidbody body = GetComponent<Rigidbody>();
             GameObject root = new GameObject(name + " Pieces");
             root.transform.position = transform.position;
-            for (int i = 0; i < NumFracturePieces; i++)
+            for (int i = 0; i < k_Pieces; i++)
             {
                 GameObject piece = new GameObject($"{name} Piece {i + 1}");
                 piece.layer = gameObject.layer;
@@ -52,12 +51,14 @@ namespace DinoFracture
                 piece.transform.position = transform.position;
                 piece.transform.rotation = transform.rotation;
                 piece.transform.localScale = transform.lossyScale;
-                piece.AddComponent<Rigidbody>().mass = (body != null ? body.mass : 1) / NumFracturePieces;
+                Rigidbody pieceBody = piece.AddComponent<Rigidbody>();
+                pieceBody.mass = (body != null ? body.mass : 1) / k_Pieces;
+                pieceBody.constraints = body != null ? body.constraints : RigidbodyConstraints.None;
                 BoxCollider pieceBox = piece.AddComponent<BoxCollider>();
                 pieceBox.center = box != null ? box.center : Vector3.zero;
                 pieceBox.size = box != null ? box.size : Vector3.one;
             }
-            OnFractureEventArgs args = new OnFractureEventArgs { OriginalObject = gameObject, FracturePiecesRootObject = root };
+            OnFractureEventArgs args = new OnFractureEventArgs { FracturePiecesRootObject = root };
             gameObject.SetActive(false);
             gameObject.SendMessage("OnFracture", args);
             AsyncFractureResult result = new AsyncFractureResult();

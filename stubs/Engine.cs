@@ -318,7 +318,7 @@ namespace UnityEngine
         public static float fixedDeltaTime => 0.02f;
         public static float timeScale { get; set; } = 1;
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     public enum KeyCode

@@ -18,8 +18,6 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0, 0);
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-
-        public static Vector2 operator *(Vector2 v, float d) => new Vector2(v.x * d, v.y * d);
     }
 
     public struct Vector3

@@ -194,7 +194,6 @@ namespace UnityEngine
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
-        public int contactCount => 1;
 
         public ContactPoint GetContact(int index) => m_Contact;
     }
@@ -207,7 +206,6 @@ namespace UnityEngine
         public Collider collider;
 
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics

@@ -9,13 +9,7 @@ namespace UnityEngine
     {
         public event Action<AsyncOperation> completed;
 
-        public bool isDone { get; private set; }
-
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
+        internal void Complete() => completed?.Invoke(this);
     }
 }
 

@@ -73,8 +73,6 @@ namespace UnityEngine
 
         public int childCount => m_Children.Count;
 
-        public Transform GetChild(int index) => m_Children[index];
-
         public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
 
         /// <summary>
