@@ -209,15 +209,18 @@ public class LevelTests
     }
 
     [Fact]
-    public void GoalTextTakesEachForm()
+    public void GoalTextTakesEachFormAndNoLevelStartsSolved()
     {
         using Game game = new Game(Game.AllLevels);
         game.Level(3);
         Assert.Equal("Get a combined score of 7", Text("Goal"));
+        Assert.NotEqual(7, Object.FindObjectsOfType<Dice>().Sum(d => d.SideFacingUp));
         game.Level(4);
         Assert.Equal("Roll a 3 and a 5 in the target area", Text("Goal"));
+        Assert.DoesNotContain(Object.FindObjectsOfType<Dice>(), d => d.SideFacingUp == 3 || d.SideFacingUp == 5);
         game.Level(5);
         Assert.Equal("Roll a 2, 4 and a 6", Text("Goal"));
+        Assert.False(Game.Find("Level Complete Container").activeSelf);
     }
 
     [Fact]
