@@ -48,6 +48,18 @@ public class Host
     /// </summary>
     public string Run(string line)
     {
+        try
+        {
+            return Execute(line);
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+        {
+            return $"cannot read: {line}\n";
+        }
+    }
+
+    private string Execute(string line)
+    {
         string[] words = line.Trim().Split(' ', 2);
         string argument = words.Length > 1 ? words[1] : "";
         string[] parts = argument.Split(' ');

@@ -14,7 +14,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
         OutBounce
     }
 
@@ -42,7 +41,7 @@ namespace DG.Tweening
 
         public bool IsPlaying() => !m_Over;
 
-        public void Kill(bool complete = false)
+        public void Kill()
         {
             m_Over = true;
             DOTween.s_Tweens.Remove(this);

@@ -323,7 +323,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         A,
         C,
         D,
@@ -380,8 +379,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor

@@ -85,21 +85,19 @@ namespace UnityEngine.UI
     public class Slider : Behaviour
     {
         public Events.UnityEvent<float> onValueChanged = new Events.UnityEvent<float>();
-        public float minValue;
-        public float maxValue = 1;
 
         [SerializeField]
         float m_Value;
 
         /// <summary>
-        /// Kept within the slider's range; a change is sent to onValueChanged.
+        /// Kept within the slider's range, 0 to 1; a change is sent to onValueChanged.
         /// </summary>
         public float value
         {
             get => m_Value;
             set
             {
-                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                float clamped = Mathf.Clamp01(value);
                 if (clamped != m_Value)
                 {
                     m_Value = clamped;
