@@ -151,11 +151,15 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<MonoBehaviour> Live() => s_Objects.SelectMany(o => o.m_Components).OfType<MonoBehaviour>().Where(b => b.m_Live).ToList();
+        /// <summary>
+        /// The components of that type that are awake, enabled and on active objects, in the order
+        /// their objects were made.
+        /// </summary>
+        internal static List<T> Live<T>() where T : Component => s_Objects.SelectMany(o => o.m_Components).OfType<T>().Where(c => c.m_Live).ToList();
 
         static void Call(string message)
         {
-            foreach (MonoBehaviour behaviour in Live())
+            foreach (MonoBehaviour behaviour in Live<MonoBehaviour>())
             {
                 if (behaviour.m_Live && MonoBehaviour.FindMessage(behaviour.GetType(), message) != null)
                 {
@@ -166,7 +170,7 @@ namespace UnityEngine
 
         static void RunStarts()
         {
-            foreach (MonoBehaviour behaviour in Live().Where(b => !b.m_Started))
+            foreach (MonoBehaviour behaviour in Live<MonoBehaviour>().Where(b => !b.m_Started))
             {
                 if (behaviour.m_Live)
                 {

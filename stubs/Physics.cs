@@ -212,8 +212,7 @@ namespace UnityEngine
     {
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> Colliders(int layerMask) => Engine.s_Objects.SelectMany(o => o.m_Components).OfType<Collider>()
-            .Where(c => c.m_Live && !c.isTrigger && (layerMask & 1 << c.gameObject.layer) != 0).ToList();
+        static List<Collider> Colliders(int layerMask) => Engine.Live<Collider>().Where(c => !c.isTrigger && (layerMask & 1 << c.gameObject.layer) != 0).ToList();
 
         /// <summary>
         /// Colliders that the ray starts inside are not hit.
@@ -279,11 +278,11 @@ namespace UnityEngine
         /// </summary>
         internal static void Step(float deltaTime)
         {
-            foreach (Rigidbody body in Engine.s_Objects.SelectMany(o => o.m_Components).OfType<Rigidbody>().Where(b => b.m_Live).ToList())
+            foreach (Rigidbody body in Engine.Live<Rigidbody>())
             {
                 body.Step(deltaTime);
             }
-            List<Collider> colliders = Engine.s_Objects.SelectMany(o => o.m_Components).OfType<Collider>().Where(c => c.m_Live).ToList();
+            List<Collider> colliders = Engine.Live<Collider>();
             s_Touching.RemoveWhere(pair => !pair.Item1.m_Live || !pair.Item2.m_Live);
             for (int i = 0; i < colliders.Count; i++)
             {
