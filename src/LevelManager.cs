@@ -150,7 +150,7 @@ public class LevelManager : MonoBehaviour
         onLevelStart?.Invoke();
 
         // List.Add permits duplicates, so the same index is appended every time this level starts.
-        UnlockedLevels.UnlockedLevelsList.Add(SceneManager.GetActiveScene().buildIndex);
+        UnlockedLevels.UnlockedLevelsList.Add(gameObject.scene.buildIndex);
         
         SaveSystem.Save();
     }

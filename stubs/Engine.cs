@@ -62,7 +62,7 @@ namespace UnityEngine
         /// </summary>
         public static GameObject Find(string name, bool includeInactive)
         {
-            return s_Loaded.AsEnumerable().Reverse().SelectMany(s => s_Objects.Where(o => o.scene == s))
+            return s_Loaded.AsEnumerable().Reverse().SelectMany(s => s_Objects.Where(o => o.sceneState == s))
                 .FirstOrDefault(o => (o.m_Name == name || o.m_Name == name + "(Clone)") && (includeInactive || o.activeInHierarchy));
         }
 
@@ -197,7 +197,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Refresh(GameObject go)
         {
-            SceneState scene = go.scene;
+            SceneState scene = go.sceneState;
             if (go.m_Destroyed || scene == null || !scene.m_Loaded || scene == s_Building)
             {
                 return;
@@ -266,7 +266,7 @@ namespace UnityEngine
             s_Building = scene;
             Guard(s_BuildList[buildIndex].build);
             s_Building = null;
-            foreach (GameObject go in s_Objects.Where(o => o.scene == scene).ToList())
+            foreach (GameObject go in s_Objects.Where(o => o.sceneState == scene).ToList())
             {
                 Refresh(go);
             }

@@ -68,7 +68,7 @@ namespace UnityEngine
 
         static GameObject CloneHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject clone = new GameObject(source.m_Name, parent == null ? null : parent.gameObject.scene);
+            GameObject clone = new GameObject(source.m_Name, parent == null ? null : parent.gameObject.sceneState);
             clone.tag = source.tag;
             clone.layer = source.layer;
             clone.m_ActiveSelf = source.m_ActiveSelf;
@@ -163,7 +163,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in Engine.s_Objects)
                 {
-                    if (go.scene == Engine.s_Loaded[i] && go.activeInHierarchy)
+                    if (go.sceneState == Engine.s_Loaded[i] && go.activeInHierarchy)
                     {
                         found.AddRange(go.m_Components.OfType<T>());
                     }
@@ -199,7 +199,9 @@ namespace UnityEngine
         /// <summary>
         /// The scene of the root object; null for a prefab.
         /// </summary>
-        internal Engine.SceneState scene => transform.root.gameObject.m_Scene;
+        internal Engine.SceneState sceneState => transform.root.gameObject.m_Scene;
+
+        public SceneManagement.Scene scene => new SceneManagement.Scene { m_State = sceneState };
 
         public bool activeSelf => m_ActiveSelf;
 

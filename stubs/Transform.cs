@@ -85,7 +85,7 @@ namespace UnityEngine
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
-            Engine.SceneState scene = gameObject.scene;
+            Engine.SceneState scene = gameObject.sceneState;
             m_Parent?.m_Children.Remove(this);
             m_Parent = newParent;
             newParent?.m_Children.Add(this);

@@ -35,14 +35,16 @@ public class MenuTests
     {
         using Game game = new Game();
         game.Do("click Start", "wait 0.1");
-        game.Restart();
+        game.Land("Die 1", 6);
+        game.Do("click Next", "wait 0.1", "press Escape", "click Main Menu", "wait 0.1");
         string screen = game.Do("click Levels");
         Assert.Contains("button Level 2: \"Level 2\"\n", screen);
-        Assert.Contains("button Level 3: \"Level 3\" (not clickable)\n", screen);
+        Assert.Contains("button Level 3: \"Level 3\"\n", screen);
+        Assert.Contains("button Level 4: \"Level 4\" (not clickable)\n", screen);
         Assert.Contains("button Level 5: \"Level 5\" (not clickable)\n", screen);
-        Assert.StartsWith("scenes: Main_Menu", game.Do("click Level 3"));
-        screen = game.Do("click Level 2", "wait 0.1");
-        Assert.StartsWith("scenes: Living_Room (active)\ncursor: Locked\n", screen);
+        Assert.StartsWith("scenes: Main_Menu", game.Do("click Level 4"));
+        screen = game.Do("click Level 3", "wait 0.1");
+        Assert.StartsWith("scenes: Kitchen (active)\ncursor: Locked\n", screen);
         Assert.NotNull(Game.Find("Player"));
     }
 
