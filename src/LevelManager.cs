@@ -56,10 +56,10 @@ public class LevelManager : MonoBehaviour
     public List<int> SpecificValues => m_SpecificValues;
 
     /// <summary>
-    /// Reading gives the reward minus damage. Writing sets only the base reward, so the getter will
-    /// not return the value that was set.
+    /// Reading gives the reward minus damage. Writing sets the base reward so that reading gives
+    /// back the value written.
     /// </summary>
-    public int FinalReward { get => m_Reward - EnvironmentDamageCost; set => m_Reward = value; }
+    public int FinalReward { get => m_Reward - EnvironmentDamageCost; set => m_Reward = value + EnvironmentDamageCost; }
 
     private void Awake()
     {
@@ -131,8 +131,7 @@ public class LevelManager : MonoBehaviour
 
         foreach (Dice die in m_Dice)
         {
-            // Every landing of any die re-checks the whole level, so several dice settling can
-            // trigger LevelComplete more than once.
+            // Every landing of any die re-checks the whole level, until LevelComplete unsubscribes.
             die.onRollFinished += OnDiceLanded;
 
             if (m_HasTargetArea)
@@ -189,12 +188,12 @@ public class LevelManager : MonoBehaviour
         }
         else
         {
-            // Rebuilt on each landing. A repeated entry in m_SpecificValues makes Add throw.
+            // Rebuilt on each landing. A repeated entry in m_SpecificValues is one key.
             m_ValuesDictionary.Clear();
 
             foreach (int key in m_SpecificValues)
             {
-                m_ValuesDictionary.Add(key, false);
+                m_ValuesDictionary[key] = false;
             }
 
             // A value counts as met if any die shows it. One die can satisfy a value, and extra
@@ -263,6 +262,11 @@ public class LevelManager : MonoBehaviour
 
     void LevelComplete()
     {
+        foreach (Dice die in m_Dice)
+        {
+            die.onRollFinished -= OnDiceLanded;
+        }
+
         onLevelCompleted?.Invoke();
 
         GameObject levelCompleteParticleInstance = Instantiate(m_LevelCompleteParticle);

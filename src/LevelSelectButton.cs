@@ -18,8 +18,8 @@ public class LevelSelectButton : MonoBehaviour
     bool m_LevelUnlocked;
 
     /// <summary>
-    /// Adds another click listener on every call, so a button refreshed n times loads the level n
-    /// times per click.
+    /// Replaces the click listener on every call, so a refreshed button still loads its level once
+    /// per click.
     /// </summary>
     public void UpdateButtonState()
     {
@@ -27,6 +27,7 @@ public class LevelSelectButton : MonoBehaviour
 
         m_LevelText.text = $"Level {m_LevelIndex}";
         m_LevelButton.interactable = m_LevelUnlocked;
+        m_LevelButton.onClick.RemoveAllListeners();
         m_LevelButton.onClick.AddListener(() => 
         {
             m_LevelLoader.LoadSpecificLevel(m_LevelIndex);

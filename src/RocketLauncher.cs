@@ -67,8 +67,7 @@ public class RocketLauncher : Weapon
                     float _distancePower = 1f;
                     if (Mathf.Approximately(_impactDirection.magnitude, 0.0f))
                     {
-                        // Uses the launcher's current facing, not the rocket's own velocity.
-                        _impactDirection = rocketSpawn.forward;
+                        _impactDirection = rocket.velocity.normalized;
                     }
                     else //Quadratic falloff. Tweak in the inspector.
                     {

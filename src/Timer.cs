@@ -30,8 +30,8 @@ public class Timer : MonoBehaviour
             m_Seconds = 0;
         }
 
-        // The 0,0 format pads seconds to two digits, e.g. 5.3 s shows as 05.
-        m_TimerText.text = $"{m_Minutes}:{m_Seconds:0,0}";
+        // Whole seconds padded to two digits, e.g. 5.3 s and 5.9 s show as 05.
+        m_TimerText.text = $"{m_Minutes}:{(int)m_Seconds:00}";
     }
 
     private void Update()

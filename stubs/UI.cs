@@ -17,6 +17,8 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
 
+        public void RemoveAllListeners() => m_Listeners.Clear();
+
         public void Invoke()
         {
             foreach (UnityAction listener in m_Listeners.ToArray())

@@ -199,6 +199,7 @@ public class LevelTests
     {
         using Game game = new Game(Game.AllLevels);
         game.Level(5);
+        Object.FindObjectOfType<LevelManager>().SpecificValues.Add(6);
         game.Land("Die 1", 6);
         game.Land("Die 2", 2);
         game.Land("Die 3", 2);

@@ -43,8 +43,11 @@ public class MenuTests
         Assert.Contains("button Level 4: \"Level 4\" (not clickable)\n", screen);
         Assert.Contains("button Level 5: \"Level 5\" (not clickable)\n", screen);
         Assert.StartsWith("scenes: Main_Menu", game.Do("click Level 4"));
+        Game.Get<LevelSelectButton>("Level 3").UpdateButtonState();
+        int starts = UnlockedLevels.UnlockedLevelsList.Count;
         screen = game.Do("click Level 3", "wait 0.1");
         Assert.StartsWith("scenes: Kitchen (active)\ncursor: Locked\n", screen);
+        Assert.Equal(starts + 1, UnlockedLevels.UnlockedLevelsList.Count);
         Assert.NotNull(Game.Find("Player"));
     }
 
