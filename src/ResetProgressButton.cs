@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class ResetProgressButton : MonoBehaviour
 {
-    private PlayerFunds m_Playerfunds;
+    private PlayerFunds m_PlayerFunds;
 
     private UnlockableManager m_UnlockableManager;
 
@@ -22,7 +22,7 @@ public class ResetProgressButton : MonoBehaviour
 
     private void Awake()
     {
-        m_Playerfunds = FindObjectOfType<PlayerFunds>();
+        m_PlayerFunds = FindObjectOfType<PlayerFunds>();
         m_UnlockableManager = FindObjectOfType<UnlockableManager>();
     }
 

@@ -24,7 +24,7 @@ public class Shotgun : Weapon
         {
             // Pellet i gets spread maxSpread * (i/count)^centerBias; with 12 pellets the first is
             // dead centre and the last reaches 11/12 of the bias curve.
-            float _currentSpread = Mathf.Lerp(0.0f, maxSpread, Mathf.Pow((float)i / (float)projectileCount, centerBias));
+            float _currentSpread = Mathf.Lerp(0.0f, maxSpread, Mathf.Pow((float)i / projectileCount, centerBias));
 
             //Generate direction based on spread
             Vector3 _spread = (Vector3)UnityEngine.Random.insideUnitCircle * _currentSpread;

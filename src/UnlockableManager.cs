@@ -180,7 +180,7 @@ public class UnlockableManager : SerializedMonoBehaviour, ISaveable
         SaveSystem.OnSaveDelete -= ResetUnlockableProgress;
     }
 
-    #region ISAveable
+    #region ISaveable
     public void Save(string saveName)
     {
         // Both collections are saved separately, so on load the dictionary values are separate
